@@ -1,0 +1,16 @@
+namespace ValteTro
+{
+    public class GoogleMapPropertyClass : LMWebCreatorKernelRes10.ClassBasePropertiesObject
+    {
+        public class ObjectPropertyDescriptor : LMWebCreatorKernelRes10.GlobalizedBaseObjectPropertyDescriptor
+        {
+            public override bool IsReadOnly
+            {
+                get
+                {
+                    return base.IsReadOnly;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,156 @@
+/*
+ * Holds map settings and optional start and destination locations, and turns them into two web
+ * addresses, one for the embedded map and one for its preview. IFramePath and PreviewPath stay
+ * null until their Generate method runs. Because nothing recomputes them, the Generate methods
+ * must be called again after any setting changes. Type and CenterPosition are stored but are not
+ * used in either address.
+ */
+using System;
+using System.Linq;
+
+namespace ValteTro.Model
+{
+    public class Map
+    {
+        #region Private Fields
+
+        private MapType type;
+        private int zoom;
+        private Boolean enableStreetView;
+        private Boolean generateControls;
+        private Location sourceLocation;
+        private Location destinationLocation;
+        private Position centerPosition;
+
+        private string iframePath;
+        private string previewPath;
+
+        #endregion 
+
+        #region Public Properties
+        public MapType Type
+        {
+            set { type = value; }
+            get { return type; }
+        }
+        public int Zoom
+        {
+            set { zoom = value; }
+            get { return zoom; }
+        }
+        public Boolean EnableStreetView
+        {
+            set { enableStreetView = value; }
+            get { return enableStreetView; }
+        }
+        public Boolean GenerateControls
+        {
+            set { generateControls = value; }
+            get { return generateControls; }
+        }
+        public Location SourceLocation
+        {
+            get { return sourceLocation; }
+            set { sourceLocation = value; }
+        }
+        public Location DestinationLocation
+        {
+            get { return destinationLocation; }
+            set { destinationLocation = value; }
+        }
+        public Position CenterPosition
+        {
+            get { return centerPosition; }
+            set { centerPosition = value; }
+        }
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>
+        /// A new map starts at zoom 15 with street view on and controls off; Zoom is not written
+        /// into either generated address.
+        /// </summary>
+        public Map()
+        {
+            Zoom = 15;
+            EnableStreetView = true;
+            GenerateControls = false;
+        }
+
+        #endregion
+
+        #region correct special characters from iframe url
+        /// <summary>
+        /// Only spaces become underscores and apostrophes become %27; every other character is left
+        /// unchanged, and a null input throws. Example: "rue de l'Eglise" becomes
+        /// "rue_de_l%27Eglise".
+        /// </summary>
+        private string ReplaceCharactersForHtml(string input)
+        {
+            string replacement = input.Replace(" ", "_");
+            return replacement.Replace("'", "%27");
+        }
+        #endregion
+
+        #region Generate IFrame Path
+
+        public void GenerateIFramePath(string lang, int width, int height, Boolean isMobileFullWidth) {
+            string addressSourceString1 = null;
+            string addressSourceString2 = null;
+
+            // The parameter name is replaced too, but it has no spaces or apostrophes, so only the
+            // address changes. A null SourceLocation leaves this part empty, while a null Address
+            // still adds the bare parameter name.
+            if (!(this.SourceLocation == null)) addressSourceString1 = this.ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address); else addressSourceString1 = "";
+
+            addressSourceString2 = null;
+            // The destination part carries the ? that opens the query, which is why it comes first
+            // in the address below.
+            if (!(this.DestinationLocation == null)) addressSourceString2 = this.ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address); else addressSourceString2 = "";
+
+            // When isMobileFullWidth is true, width is left out and a bare & joins the height.
+            // Booleans print as True or False. Example: width 600, height 400, not full width,
+            // street view on, controls off gives
+            // &width=600px&height=400px&SV=True&ControlsEnabled=False&AK=1&LANG= followed by lang.
+            IFramePath = @"https://www.mapembed.example/fr/GoogleMapAPI/"+ addressSourceString2 + addressSourceString1 + (isMobileFullWidth == true ? "&" :  "&width=" + width + "px&") + "height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&AK=1&LANG=" + lang;
+            
+        }
+
+        #endregion
+
+        #region Generate Preview Path
+        public void GeneratePreviewPath(string lang, int width, int height)
+        {
+            string addressString1 = null;
+            string addressString2 = null;
+
+            if (!(this.SourceLocation == null)) addressString1 = this.ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address); else addressString1 = "";
+
+            addressString2 = null;
+            if (!(this.DestinationLocation == null)) addressString2 = this.ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address); else addressString2 = "";
+
+            // Unlike the embedded path, this one always includes the width, adds WB=True and sets
+            // AK to 0 instead of 1.
+            PreviewPath = @"https://www.mapembed.example/fr/GoogleMapAPI/" + addressString2 + addressString1 + "&width=" + width + "px&height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&WB=True&AK=0&LANG="+ lang;
+                
+        }
+        #endregion
+
+        /// <summary>
+        /// Only the Generate methods set these, and each call replaces the previous value.
+        /// </summary>
+        public string IFramePath
+        {
+            get { return this.iframePath; }
+            private set { this.iframePath = value; }
+        }
+
+        public string PreviewPath
+        {
+            get { return this.previewPath; }
+            private set { this.previewPath = value; }
+        }
+    }
+}

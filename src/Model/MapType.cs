@@ -1,0 +1,8 @@
+namespace ValteTro.Model
+{
+    public enum MapType
+    {
+        SimpleMap,
+        Direction
+    }
+}
