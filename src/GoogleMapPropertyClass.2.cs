@@ -1,6 +1,6 @@
 namespace ValteTro
 {
-    public class GoogleMapPropertyClass : LMWebCreatorKernelRes10.ClassBasePropertiesObject
+    public partial class GoogleMapPropertyClass : LMWebCreatorKernelRes10.ClassBasePropertiesObject
     {
         public class ObjectPropertyDescriptor : LMWebCreatorKernelRes10.GlobalizedBaseObjectPropertyDescriptor
         {

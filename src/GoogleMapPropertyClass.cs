@@ -11,7 +11,7 @@ using KernelManageObject;
 
 namespace ValteTro
 {
-    public class GoogleMapPropertyClass : ClassBasePropertiesObject
+    public partial class GoogleMapPropertyClass : ClassBasePropertiesObject
     {
         public GoogleMapPropertyClass(CLMObject objet, CLMManageObject manobjet)
             : base()

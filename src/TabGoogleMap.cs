@@ -26,6 +26,25 @@ namespace ValteTro
 
         private System.ComponentModel.IContainer components;
 
+        public TabGoogleMap(OBJGoogleMap objmanage, CLMObject obj)
+        {
+            InitializeComponent();
+
+            m_googlemap = objmanage;
+            m_objwrp = obj;
+        }
+
+        public void Init()
+        {
+            object kernel = m_kernel;
+            m_objwrp.GetKernel(out kernel);
+            m_kernel = (CLMKernel)kernel;
+
+            FillObjetTab();
+
+            m_blnInitDone = true;
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)

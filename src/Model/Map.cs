@@ -1,12 +1,13 @@
 /*
  * Holds map settings and optional start and destination locations, and turns them into two web
  * addresses, one for the embedded map and one for its preview. IFramePath and PreviewPath stay
- * null until their Generate method runs. Because nothing recomputes them, the Generate methods
+ * null until their Generate method runs or a saved map is loaded. Because nothing recomputes them, the Generate methods
  * must be called again after any setting changes. Type and CenterPosition are stored but are not
  * used in either address.
  */
 using System;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace ValteTro.Model
 {
@@ -139,14 +140,17 @@ namespace ValteTro.Model
         #endregion
 
         /// <summary>
-        /// Only the Generate methods set these, and each call replaces the previous value.
+        /// Only the Generate methods and loading a saved map set these, and each call replaces the
+        /// previous value.
         /// </summary>
+        [JsonProperty]
         public string IFramePath
         {
             get { return this.iframePath; }
             private set { this.iframePath = value; }
         }
 
+        [JsonProperty]
         public string PreviewPath
         {
             get { return this.previewPath; }
