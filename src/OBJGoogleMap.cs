@@ -442,6 +442,7 @@ namespace ValteTro
         {
             try
             {
+                e.Result = GetGoogleStaticImage(m_objectwrp.w, m_objectwrp.h, false);
             }
             catch (Exception) { }
         }
@@ -469,6 +470,16 @@ namespace ValteTro
 
 		private void bgWorkerGetMapShot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (e.Result == null) return;
+			m_downloads++;
+
+			if (m_bmpMap != null)
+			{
+				m_bmpMap.Dispose();
+			}
+			m_bmpMap = (Bitmap)e.Result;
+			try { m_objectwrp.Invalidate(); }
+			catch { }
 		}
 
 		private void m_webClient_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
