@@ -22,6 +22,7 @@ namespace Example
         private readonly OBJGoogleMap m_map = new OBJGoogleMap();
         private readonly CLMObject m_objectwrp;
         private readonly Panel m_canvas = new Panel { Left = 430, Top = 10, BorderStyle = BorderStyle.FixedSingle };
+        private readonly TabPage m_element = new TabPage("Map");
 
         public HostForm(string pagefile, bool mobile)
         {
@@ -45,21 +46,23 @@ namespace Example
         private TabControl NewTabs()
         {
             TabControl tabs = new TabControl { Left = 10, Top = 10, Width = 410, Height = 540 };
-            TabPage element = new TabPage("Map"), options = new TabPage("Options"), position = new TabPage("Position");
-            tabs.TabPages.AddRange(new[] { element, options, position });
+            TabPage options = new TabPage("Options"), position = new TabPage("Position");
+            tabs.TabPages.AddRange(new[] { m_element, options, position });
             UCTabOptions optionsTab = new UCTabOptions { Visible = false };
             UCTabPosition positionTab = new UCTabPosition { Visible = false };
             options.Controls.Add(optionsTab);
             position.Controls.Add(positionTab);
             m_map.SetTabOptions(optionsTab);
             m_map.SetTabPosition(positionTab);
-            Load += (s, e) =>
-            {
-                if (File.Exists(m_pagefile)) LoadPage();
-                m_map.ShowTabElement(element);
-                Text = m_map.GetInfo();
-            };
             return tabs;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (File.Exists(m_pagefile)) LoadPage();
+            m_map.ShowTabElement(m_element);
+            Text = m_map.GetInfo();
         }
 
         private void LoadPage()
