@@ -70,7 +70,7 @@ namespace ValteTro
 				m_objectwrp.margin_top = 3;
 				m_objectwrp.margin_bottom = 3;
 				m_objectwrp.margin_left = 0;
-				m_objectwrp.margin_left = 0;
+				m_objectwrp.margin_right = 0;
 				m_objectwrp.IsFullWidth = 1;
 			}
         }
@@ -196,7 +196,8 @@ namespace ValteTro
 			{
 				dx = Convert.ToInt32((m_objectwrp.w - m_bmpThumbnail.Width) / 2.0 + 0.5);
 				dy = Convert.ToInt32((m_objectwrp.h - m_bmpThumbnail.Height) / 2.0 + 0.5);
-				graf.FillRectangle(new SolidBrush(System.Drawing.Color.FromArgb(70, 0, 0, 0)), xi, yi, wi, hi);
+				using (SolidBrush shade = new SolidBrush(System.Drawing.Color.FromArgb(70, 0, 0, 0)))
+					graf.FillRectangle(shade, xi, yi, wi, hi);
 				graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
 
 				graf.DrawImage(m_bmpThumbnail, xi + dx, yi + dy);
@@ -431,6 +432,7 @@ namespace ValteTro
 
 				Image img = Image.FromStream(responseStream);
 				Bitmap bmp = new Bitmap(img, new Size(width, height));
+				img.Dispose();
 
 				return bmp;
 			}
@@ -497,7 +499,8 @@ namespace ValteTro
 			{
 				m_bmpMap.Dispose();
 			}
-			m_bmpMap = new Bitmap(stream);
+			using (Bitmap loaded = new Bitmap(stream))
+				m_bmpMap = new Bitmap(loaded);
 			stream.Close();
 			stream.Dispose();
 			try { m_objectwrp.Invalidate(); }
@@ -510,24 +513,26 @@ namespace ValteTro
 
             try
             {
-                if (jsonDataContent["adresse1"] != null)
+                if (jsonDataContent.ContainsKey("adresse1") && jsonDataContent["adresse1"] != null)
                 {
+                    if (Map.DestinationLocation == null) Map.DestinationLocation = new Location();
                     Map.DestinationLocation.Address = jsonDataContent["adresse1"].ToString();
                 }
 
-                if (jsonDataContent["adresse2"] != null)
+                if (jsonDataContent.ContainsKey("adresse2") && jsonDataContent["adresse2"] != null)
                 {
                     if (jsonDataContent["adresse2"].ToString() == "")
                         Map.SourceLocation = null;
+                    else if (Map.SourceLocation == null) Map.SourceLocation = new Location { Address = jsonDataContent["adresse2"].ToString() };
                     else Map.SourceLocation.Address = jsonDataContent["adresse2"].ToString();
                 }
 
-                if (jsonDataContent["streetView"] != null)
+                if (jsonDataContent.ContainsKey("streetView") && jsonDataContent["streetView"] != null)
                 {
                     Map.EnableStreetView = bool.Parse(jsonDataContent["streetView"].ToString());
                 }
 
-                if (jsonDataContent["controlsEnabled"] != null)
+                if (jsonDataContent.ContainsKey("controlsEnabled") && jsonDataContent["controlsEnabled"] != null)
                 {
                     Map.GenerateControls = bool.Parse(jsonDataContent["controlsEnabled"].ToString());
                 }

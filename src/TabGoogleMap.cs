@@ -441,7 +441,7 @@ namespace ValteTro
 
             if (e.KeyCode == Keys.Escape)
             {
-                tmpSender.Text = m_googlemap.Map.DestinationLocation.Address;
+                tmpSender.Text = m_googlemap.Map.DestinationLocation != null ? m_googlemap.Map.DestinationLocation.Address : string.Empty;
                 tmpSender.SelectionStart = tmpSender.Text.Length;
             }
         }

@@ -72,6 +72,7 @@ namespace LMHypKernelWrp10
         public int margin_top;
         public int margin_bottom;
         public int margin_left;
+        public int margin_right;
         public int IsFullWidth;
         public bool IsCanBeParent = true;
         public CLMManageObject ManageObject;

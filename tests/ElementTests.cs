@@ -178,6 +178,10 @@ namespace ValteTro.Tests
             Assert.Null(map.Map.SourceLocation);
             Assert.True(map.Map.EnableStreetView);
             Assert.False(map.Map.GenerateControls);
+
+            map.ApplyPropertyBag("{\"adresse1\":\"Rome\",\"adresse2\":\"Milan\",\"streetView\":false,\"controlsEnabled\":true}");
+            Assert.Equal("Milan", map.Map.SourceLocation.Address);
+            Assert.False(map.Map.EnableStreetView);
         }
 
         [Fact]

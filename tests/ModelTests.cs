@@ -24,11 +24,13 @@ namespace ValteTro.Tests
         [Fact]
         public void FullWidthAddressLeavesOutWidthAndMissingLocations()
         {
-            Map map = new Map { EnableStreetView = false, GenerateControls = true };
+            Map map = new Map { EnableStreetView = false, GenerateControls = true, SourceLocation = new Location { Address = "Lyon" } };
 
             map.GenerateIFramePath("en", 245, 200, true);
+            map.GeneratePreviewPath("en", 300, 200);
 
-            Assert.Equal(Root + "&height=200px&SV=False&ControlsEnabled=True&AK=1&LANG=en", map.IFramePath);
+            Assert.Equal(Root + "?&Adresse2=Lyon&height=200px&SV=False&ControlsEnabled=True&AK=1&LANG=en", map.IFramePath);
+            Assert.StartsWith(Root + "?&Adresse2=Lyon&width=300px&", map.PreviewPath);
         }
 
         [Fact]

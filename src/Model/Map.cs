@@ -85,13 +85,13 @@ namespace ValteTro.Model
 
         #region correct special characters from iframe url
         /// <summary>
-        /// Only spaces become underscores and apostrophes become %27; every other character is left
-        /// unchanged, and a null input throws. Example: "rue de l'Eglise" becomes
-        /// "rue_de_l%27Eglise".
+        /// Spaces become underscores; ampersands, hashes, pluses and apostrophes become %26, %23, %2B
+        /// and %27, so that an address stays one query value. Every other character is left
+        /// unchanged, and a null input throws. Example: "rue de l'Eglise" becomes "rue_de_l%27Eglise".
         /// </summary>
         private string ReplaceCharactersForHtml(string input)
         {
-            string replacement = input.Replace(" ", "_");
+            string replacement = input.Replace(" ", "_").Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B");
             return replacement.Replace("'", "%27");
         }
         #endregion
@@ -102,21 +102,19 @@ namespace ValteTro.Model
             string addressSourceString1 = null;
             string addressSourceString2 = null;
 
-            // The parameter name is replaced too, but it has no spaces or apostrophes, so only the
-            // address changes. A null SourceLocation leaves this part empty, while a null Address
-            // still adds the bare parameter name.
-            if (!(this.SourceLocation == null)) addressSourceString1 = this.ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address); else addressSourceString1 = "";
+            // A null SourceLocation leaves this part empty.
+            if (!(this.SourceLocation == null)) addressSourceString1 = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else addressSourceString1 = "";
 
             addressSourceString2 = null;
-            // The destination part carries the ? that opens the query, which is why it comes first
-            // in the address below.
-            if (!(this.DestinationLocation == null)) addressSourceString2 = this.ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address); else addressSourceString2 = "";
+            // The ? that opens the query ends the base address, so the query opens with or without
+            // either location; without a destination it starts with a bare &.
+            if (!(this.DestinationLocation == null)) addressSourceString2 = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else addressSourceString2 = "";
 
             // When isMobileFullWidth is true, width is left out and a bare & joins the height.
             // Booleans print as True or False. Example: width 600, height 400, not full width,
             // street view on, controls off gives
             // &width=600px&height=400px&SV=True&ControlsEnabled=False&AK=1&LANG= followed by lang.
-            IFramePath = @"https://www.mapembed.example/fr/GoogleMapAPI/"+ addressSourceString2 + addressSourceString1 + (isMobileFullWidth == true ? "&" :  "&width=" + width + "px&") + "height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&AK=1&LANG=" + lang;
+            IFramePath = @"https://www.mapembed.example/fr/GoogleMapAPI/?"+ addressSourceString2 + addressSourceString1 + (isMobileFullWidth == true ? "&" :  "&width=" + width + "px&") + "height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&AK=1&LANG=" + lang;
             
         }
 
@@ -128,14 +126,14 @@ namespace ValteTro.Model
             string addressString1 = null;
             string addressString2 = null;
 
-            if (!(this.SourceLocation == null)) addressString1 = this.ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address); else addressString1 = "";
+            if (!(this.SourceLocation == null)) addressString1 = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else addressString1 = "";
 
             addressString2 = null;
-            if (!(this.DestinationLocation == null)) addressString2 = this.ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address); else addressString2 = "";
+            if (!(this.DestinationLocation == null)) addressString2 = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else addressString2 = "";
 
             // Unlike the embedded path, this one always includes the width, adds WB=True and sets
             // AK to 0 instead of 1.
-            PreviewPath = @"https://www.mapembed.example/fr/GoogleMapAPI/" + addressString2 + addressString1 + "&width=" + width + "px&height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&WB=True&AK=0&LANG="+ lang;
+            PreviewPath = @"https://www.mapembed.example/fr/GoogleMapAPI/?" + addressString2 + addressString1 + "&width=" + width + "px&height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&WB=True&AK=0&LANG="+ lang;
                 
         }
         #endregion
