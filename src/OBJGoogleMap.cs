@@ -41,7 +41,7 @@ namespace ValteTro
 
 		public Model.Map Map {get; set;}
 
-		public BackgroundWorker bgWorkerGetSnappyShot;
+		public BackgroundWorker bgWorkerGetMapShot;
 
         public override void Init(object objet)
         {
@@ -58,9 +58,9 @@ namespace ValteTro
 
             SupportsApparition = true;
 
-			bgWorkerGetSnappyShot = new BackgroundWorker();
-			bgWorkerGetSnappyShot.DoWork += new DoWorkEventHandler(bgWorkerGetMapShot_DoWork);
-			bgWorkerGetSnappyShot.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgWorkerGetMapShot_RunWorkerCompleted);
+			bgWorkerGetMapShot = new BackgroundWorker();
+			bgWorkerGetMapShot.DoWork += new DoWorkEventHandler(bgWorkerGetMapShot_DoWork);
+			bgWorkerGetMapShot.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgWorkerGetMapShot_RunWorkerCompleted);
 
 			if (m_kernel.isjQueryMobileVersion())
 			{
@@ -315,9 +315,9 @@ namespace ValteTro
 
 		public override void ReGenerate()
 		{
-			if (!bgWorkerGetSnappyShot.IsBusy)
+			if (!bgWorkerGetMapShot.IsBusy)
 			{
-				bgWorkerGetSnappyShot.RunWorkerAsync();
+				bgWorkerGetMapShot.RunWorkerAsync();
 			}
 		}
 

@@ -27,7 +27,7 @@ namespace ValteTro.Tests
         private static void WaitForTheWorker(OBJGoogleMap map)
         {
             map.ReGenerate();
-            for (int i = 0; i < 200 && map.bgWorkerGetSnappyShot.IsBusy; i++)
+            for (int i = 0; i < 200 && map.bgWorkerGetMapShot.IsBusy; i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);
