@@ -91,30 +91,28 @@ namespace ValteTro.Model
         /// </summary>
         private string ReplaceCharactersForHtml(string input)
         {
-            string replacement = input.Replace(" ", "_").Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B");
-            return replacement.Replace("'", "%27");
+            return input.Replace(" ", "_").Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B").Replace("'", "%27");
         }
         #endregion
 
         #region Generate IFrame Path
 
         public void GenerateIFramePath(string lang, int width, int height, Boolean isMobileFullWidth) {
-            string addressSourceString1 = null;
-            string addressSourceString2 = null;
+            string sourceAddressPart = null;
+            string destinationAddressPart = null;
 
             // A null SourceLocation leaves this part empty.
-            if (!(this.SourceLocation == null)) addressSourceString1 = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else addressSourceString1 = "";
+            if (this.SourceLocation != null) sourceAddressPart = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else sourceAddressPart = "";
 
-            addressSourceString2 = null;
             // The ? that opens the query ends the base address, so the query opens with or without
             // either location; without a destination it starts with a bare &.
-            if (!(this.DestinationLocation == null)) addressSourceString2 = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else addressSourceString2 = "";
+            if (this.DestinationLocation != null) destinationAddressPart = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else destinationAddressPart = "";
 
             // When isMobileFullWidth is true, width is left out and a bare & joins the height.
             // Booleans print as True or False. Example: width 600, height 400, not full width,
             // street view on, controls off gives
             // &width=600px&height=400px&SV=True&ControlsEnabled=False&AK=1&LANG= followed by lang.
-            IFramePath = @"https://www.mapembed.example/fr/GoogleMapAPI/?"+ addressSourceString2 + addressSourceString1 + (isMobileFullWidth == true ? "&" :  "&width=" + width + "px&") + "height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&AK=1&LANG=" + lang;
+            IFramePath = @"https://www.mapembed.example/fr/GoogleMapAPI/?"+ destinationAddressPart + sourceAddressPart + (isMobileFullWidth ? "&" :  "&width=" + width + "px&") + "height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&AK=1&LANG=" + lang;
             
         }
 
@@ -123,17 +121,16 @@ namespace ValteTro.Model
         #region Generate Preview Path
         public void GeneratePreviewPath(string lang, int width, int height)
         {
-            string addressString1 = null;
-            string addressString2 = null;
+            string sourceAddressPart = null;
+            string destinationAddressPart = null;
 
-            if (!(this.SourceLocation == null)) addressString1 = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else addressString1 = "";
+            if (this.SourceLocation != null) sourceAddressPart = "&Adresse2=" + this.ReplaceCharactersForHtml(this.SourceLocation.Address); else sourceAddressPart = "";
 
-            addressString2 = null;
-            if (!(this.DestinationLocation == null)) addressString2 = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else addressString2 = "";
+            if (this.DestinationLocation != null) destinationAddressPart = "Adresse1=" + this.ReplaceCharactersForHtml(this.DestinationLocation.Address); else destinationAddressPart = "";
 
             // Unlike the embedded path, this one always includes the width, adds WB=True and sets
             // AK to 0 instead of 1.
-            PreviewPath = @"https://www.mapembed.example/fr/GoogleMapAPI/?" + addressString2 + addressString1 + "&width=" + width + "px&height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&WB=True&AK=0&LANG="+ lang;
+            PreviewPath = @"https://www.mapembed.example/fr/GoogleMapAPI/?" + destinationAddressPart + sourceAddressPart + "&width=" + width + "px&height=" + height + "px&SV=" + this.EnableStreetView + "&ControlsEnabled=" + GenerateControls + "&WB=True&AK=0&LANG="+ lang;
                 
         }
         #endregion
