@@ -401,7 +401,7 @@ namespace ValteTro
 
         private void SourceAddressTextBox_KeyUp(object sender, KeyEventArgs e)
         {
-            var tmpSender = sender as TextBox;
+            var textBox = sender as TextBox;
             if (e.KeyCode == Keys.Return)
             {
                 SourceAddressTextBox_LostFocus(sender, null);
@@ -409,8 +409,8 @@ namespace ValteTro
 
             if (e.KeyCode == Keys.Escape)
             {
-                tmpSender.Text = m_googlemap.Map.SourceLocation != null ? m_googlemap.Map.SourceLocation.Address : string.Empty;
-                tmpSender.SelectionStart = tmpSender.Text.Length;
+                textBox.Text = m_googlemap.Map.SourceLocation != null ? m_googlemap.Map.SourceLocation.Address : string.Empty;
+                textBox.SelectionStart = textBox.Text.Length;
             }
         }
 
@@ -433,7 +433,7 @@ namespace ValteTro
 
         private void DestinationAddressTextBox_KeyUp(object sender, KeyEventArgs e)
         {
-            var tmpSender = sender as TextBox;
+            var textBox = sender as TextBox;
             if (e.KeyCode == Keys.Return)
             {
                 DestinationAddressTextBox_LostFocus(sender, null);
@@ -441,8 +441,8 @@ namespace ValteTro
 
             if (e.KeyCode == Keys.Escape)
             {
-                tmpSender.Text = m_googlemap.Map.DestinationLocation != null ? m_googlemap.Map.DestinationLocation.Address : string.Empty;
-                tmpSender.SelectionStart = tmpSender.Text.Length;
+                textBox.Text = m_googlemap.Map.DestinationLocation != null ? m_googlemap.Map.DestinationLocation.Address : string.Empty;
+                textBox.SelectionStart = textBox.Text.Length;
             }
         }
 
@@ -509,11 +509,11 @@ namespace ValteTro
 
             object w = m_objwrp;
             m_kernel.PushUndoModifyObject(ref w, false);
-            var tmpMapType = (MapType)MapTypeDropDownList.SelectedIndex;
+            var mapType = (MapType)MapTypeDropDownList.SelectedIndex;
 
-            m_googlemap.Map.Type = tmpMapType;
-            DirectionGroupBox.Visible = tmpMapType == MapType.Direction;
-            if (MapType.SimpleMap == tmpMapType)
+            m_googlemap.Map.Type = mapType;
+            DirectionGroupBox.Visible = mapType == MapType.Direction;
+            if (MapType.SimpleMap == mapType)
                 m_googlemap.Map.SourceLocation = null;
 
             AddressDirection1TextBox.Text = m_googlemap.Map.SourceLocation != null ? m_googlemap.Map.SourceLocation.Address : string.Empty;
