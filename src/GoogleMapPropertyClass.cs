@@ -17,12 +17,10 @@ namespace ValteTro
             : base()
         {
             //Création des variables
-            m_googlemap = null;
             object baseObject = objet;
             // A ref argument must be a variable of exactly the parameter's type, so the object is
             // passed through an object-typed local.
             this.SetObjectBase(ref baseObject);
-            objet = (CLMObject)baseObject;
             // The cast throws InvalidCastException unless manobjet is an OBJGoogleMap.
             m_googlemap = (OBJGoogleMap)manobjet;
         }
@@ -34,26 +32,26 @@ namespace ValteTro
         [Browsable(false)]
         public new CLink Link 
         {
-            get { return ((ClassBasePropertiesObject)(this)).Link; }
+            get { return base.Link; }
         }
 
         [Browsable(false)]
         public new string ToolTip
         {
-            get { return ((ClassBasePropertiesObject)(this)).ToolTip; }
+            get { return base.ToolTip; }
         }
 
         [Browsable(false)]
         public new string RollOver
         {
-            get { return ((ClassBasePropertiesObject)(this)).RollOver; }
+            get { return base.RollOver; }
 
         }
 
         [Browsable(false)]
         public new string Event_Action
         {
-            get { return ((ClassBasePropertiesObject)(this)).Event_Action; }
+            get { return base.Event_Action; }
             
         }
     }

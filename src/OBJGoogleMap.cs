@@ -423,7 +423,7 @@ namespace ValteTro
 				}
 			}
 
-			var request = (WebRequest)System.Net.WebRequest.Create(queryUrl);
+			var request = WebRequest.Create(queryUrl);
 			request.Timeout = 30000;
 
 			using (WebResponse response = request.GetResponse())
