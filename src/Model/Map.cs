@@ -2,9 +2,8 @@
  * Holds map settings and optional start and destination locations, and turns them into two web
  * addresses, one for the embedded map and one for its preview. IFramePath and PreviewPath stay
  * null until their Generate method runs or a saved map is loaded. Because nothing recomputes
- * them, the Generate methods
- * must be called again after any setting changes. Type and CenterPosition are stored but are not
- * used in either address.
+ * them, the Generate methods must be called again after any setting changes. Type and
+ * CenterPosition are stored but are not used in either address.
  */
 using System;
 using System.Linq;
